@@ -1,0 +1,11 @@
+using System;
+
+namespace Cydetra.WsFederation.Services;
+
+/// <summary>
+/// Interface to wrap date time operations.
+/// </summary>
+public interface IDateTimeService
+{
+    DateTime GetCurrentUtcDateTime();
+}
