@@ -14,7 +14,7 @@ using System;
 
 namespace Microsoft.Extensions.DependencyInjection
 {
-    internal static class CoreIIdentityServerBuilderExtensions
+    public static class CoreIIdentityServerBuilderExtensions
     {
         public static void AddCoreWsFederationRegistrations(this IServiceCollection services, Action<WsFederationOptions> optionsAction = null)
         {
