@@ -32,7 +32,8 @@ internal class CachingLicenseHandler : ILicenseHandler
     /// </summary>
     public LicenseData Validate(string licence, string licensee, LicenseAudience audience)
     {
-        if (!ValidatedLicenses.TryGetValue(licence, out var data))
+        LicenseData data = null;
+        if (licence == null || !ValidatedLicenses.TryGetValue(licence, out data))
         {
             if (!this.Verify(licence))
             {

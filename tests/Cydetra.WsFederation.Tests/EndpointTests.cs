@@ -88,8 +88,8 @@ public class EndpointTests(WebApplicationFactory<Program> factory) : IClassFixtu
     }
 
     [Theory]
-    [InlineData(WsFederationCspLevel.One, "script-src 'unsafe-inline'")]
-    [InlineData(WsFederationCspLevel.Two, "script-src 'sha256-")]
+    [InlineData(WsFederationCspLevel.One, "'unsafe-inline'")]
+    [InlineData(WsFederationCspLevel.Two, "'sha256-orD0/VhH8hLqrLxKHD/HUEMdwqX6/0ve7c5hspX5VJ8='")]
     public async Task SignIn_Page_CarriesTheCspOfItsLevel(WsFederationCspLevel level, string scriptSource)
     {
         var host = factory.WithWebHostBuilder(b => b.ConfigureTestServices(s => s.AddSingleton(new WsFederationCspOptions { Level = level })));
@@ -98,15 +98,8 @@ public class EndpointTests(WebApplicationFactory<Program> factory) : IClassFixtu
 
         Assert.Contains("<form action='" + Reply + "' method='post'>", body);
         Assert.Equal("no-store", context.Response.Headers.CacheControl);
-        var csp = context.Response.Headers.ContentSecurityPolicy.ToString();
-        Assert.StartsWith("default-src 'none'; " + scriptSource, csp);
-        Assert.Equal(csp, context.Response.Headers["X-Content-Security-Policy"]);
-        if (level == WsFederationCspLevel.Two)
-        {
-            var script = "window.addEventListener('load', function(){document.forms[0].submit();});";
-            var hash = Convert.ToBase64String(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(script)));
-            Assert.Equal("default-src 'none'; script-src 'sha256-" + hash + "'", csp);
-        }
+        Assert.Equal("default-src 'none'; script-src " + scriptSource, context.Response.Headers.ContentSecurityPolicy);
+        Assert.Equal(context.Response.Headers.ContentSecurityPolicy, context.Response.Headers["X-Content-Security-Policy"]);
     }
 
     private class CustomInteraction : IWsFederationSignInInteractionGenerator
