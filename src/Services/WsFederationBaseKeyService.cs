@@ -111,7 +111,7 @@ public abstract class WsFederationBaseKeyService : IWsFederationKeyService
             // a public key stops the call here.
             if (credSecurityKey.PrivateKeyStatus != PrivateKeyStatus.Exists)
             {
-                throw new WsFederationSigningKeyException("Invalid validation key (" + vk.Key.KeyId + "). Must have a private key.");
+                throw new WsFederationValidationKeyException("Invalid validation key (" + vk.Key.KeyId + "). Must have a private key.");
             }
 
             // The algorithm is read from the descriptor, not from the key, so the descriptor's

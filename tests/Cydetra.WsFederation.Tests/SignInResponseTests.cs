@@ -85,6 +85,7 @@ public class SignInResponseTests(WebApplicationFactory<Program> factory) : IClas
         await Assert.ThrowsAsync<WsFederationSigningKeyException>(() => new TestKeyService(new X509SecurityKey(publicOnly), SecurityAlgorithms.RsaSha256).GetSigningCredentials());
         await Assert.ThrowsAsync<WsFederationSigningKeyException>(() => new TestKeyService(new X509SecurityKey(certificate), SecurityAlgorithms.RsaSha256Signature).GetSigningCredentials());
         await Assert.ThrowsAsync<WsFederationValidationKeyException>(() => new TestKeyService(new X509SecurityKey(certificate), SecurityAlgorithms.RsaSha256, validationKeys: []).GetValidationKeys());
+        await Assert.ThrowsAsync<WsFederationValidationKeyException>(() => new TestKeyService(new X509SecurityKey(publicOnly), SecurityAlgorithms.RsaSha256).GetValidationKeys());
     }
 }
 
